@@ -1,0 +1,4 @@
+namespace DaldeVex
+{
+    public delegate void EventTimer(object userData);
+}

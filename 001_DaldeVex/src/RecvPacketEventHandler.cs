@@ -1,0 +1,4 @@
+namespace DaldeVex
+{
+    public delegate void RecvPacketEventHandler(object sender,Packet packet);
+}

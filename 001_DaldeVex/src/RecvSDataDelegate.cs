@@ -1,0 +1,4 @@
+namespace DaldeVex
+{
+    public delegate void RecvSDataDelegate(byte[] buffer,int count);
+}

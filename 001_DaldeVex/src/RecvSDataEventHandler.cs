@@ -1,0 +1,4 @@
+namespace DaldeVex
+{
+    public delegate void RecvSDataEventHandler(object sender,byte[] buffer,int count);
+}
