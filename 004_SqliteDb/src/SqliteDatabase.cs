@@ -41,6 +41,8 @@ namespace SqliteDb
                 {
                     connect.SetPassword(strPsw);
                     connect.Open();
+                    // The key is checked only when the file is first read: a wrong one throws here.
+                    new SQLiteCommand("SELECT COUNT(*) FROM sqlite_master", connect).ExecuteScalar();
                     return EOpenType.e_open;
                 }
                 else
