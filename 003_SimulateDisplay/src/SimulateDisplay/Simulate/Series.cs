@@ -556,6 +556,14 @@ namespace SimulateDisplay.Simulate
 
         private void drawNode(Graphics gph, int x, int y)
         {
+            try
+            {
+                gph.FillRectangle(Brushes.Blue, x - 1, y - 1, 3, 3);
+            }
+            catch (Exception ex)
+            {
+                Common.trace(ex);
+            }
         }
 
         /// <summary>
@@ -579,8 +587,23 @@ namespace SimulateDisplay.Simulate
             }
         }
 
+        /// <summary>
+        /// Fits the plot to the new panel size, the way bindPanel first fitted it.
+        /// </summary>
         private void panelMap_SizeChanged(object sender, EventArgs e)
         {
+            try
+            {
+                adjust.bindPanel(panelMap);
+                analysisX();
+                analysisY();
+                initBmp();
+                panelMap.Invalidate();
+            }
+            catch (Exception ex)
+            {
+                Common.trace(ex);
+            }
         }
 
         private void panelMap_MouseMove(object sender, MouseEventArgs e)
