@@ -394,10 +394,8 @@ namespace SearchTool
                 {
                     return;
                 }
-                // Column 4 holds the Mac column in the designer order, so this value goes through
-                // ipToArray. If the parse fails, the catch block logs the error and no rows
-                // change.
-                string ipstr = lvItem.SubItems[4].Text;
+                // Column 3 holds the IP in the designer order.
+                string ipstr = lvItem.SubItems[3].Text;
                 SearchInfo sourseInfo = (SearchInfo)lvItem.Tag;
                 byte[] ipArray = Often.IP.ipToArray(ipstr);
 
@@ -832,13 +830,13 @@ namespace SearchTool
             try
             {
                 path = Application.StartupPath + "\\configExe";
-                if (!Often.getOpenFilePath("exe", path, ref exeName))
+                if (!Often.getOpenFilePath("exe", path, out exeName))
                 {
                     return;
                 }
 
                 path = Application.StartupPath + "\\configData";
-                if (!Often.getOpenFilePath("data", path, ref dataFileName))
+                if (!Often.getOpenFilePath("data", path, out dataFileName))
                 {
                     return;
                 }
@@ -848,7 +846,7 @@ namespace SearchTool
                 File.Copy(dataFileName, newFile, true);
 
                 path = Application.StartupPath + "\\configData";
-                if (!Often.getOpenFilePath("bin", path, ref binFileName))
+                if (!Often.getOpenFilePath("bin", path, out binFileName))
                 {
                     return;
                 }
@@ -1206,6 +1204,7 @@ namespace SearchTool
                 {
                     info = (SearchInfo)item.Tag;
                     info.strIp = string.Format("{0}{1}", frm.strPrefix, ipRang);
+                    info.changed = true;
                     info.updateToListview();
                     ipRang++;
                     // Rows after rangeEnd keep their old IP. rangeEnd itself is still assigned

@@ -1,0 +1,138 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using DaldeVex;
+using SearchTool;
+using SearchTool.Database;
+
+namespace Tests.SearchTool
+{
+    /// <summary>
+    /// Starts and stops the search tool's main window the way Program.Main does, and makes the rows
+    /// of a search from notify frames (the layout of AjbCommand's comment).
+    /// </summary>
+    public static class Tool
+    {
+        public static string path(string name)
+        {
+            return Application.StartupPath + "\\" + name;
+        }
+
+        public static MainFrm start(bool freshDb)
+        {
+            if (freshDb)
+            {
+                File.Delete(path("user.db"));
+            }
+            File.Delete(path("hwnd.ini"));
+            File.Delete("user32.rec");
+            Global.log = new Log("searchToolLog");
+            Person.reset();
+            MainFrm frm = new MainFrm();
+            frm.Show();
+            UiHelper.pump(100);
+            return frm;
+        }
+
+        public static void stop(MainFrm frm)
+        {
+            Global.data.close();
+            frm.Dispose();
+            UiHelper.pump(50);
+        }
+
+        public static ListView rows(MainFrm frm)
+        {
+            return UiHelper.field<ListView>(frm, "lstRecord");
+        }
+
+        public static SearchInfo info(MainFrm frm, int row)
+        {
+            return (SearchInfo)rows(frm).Items[row].Tag;
+        }
+
+        public static void select(MainFrm frm, int row)
+        {
+            rows(frm).Items[row].Selected = true;
+        }
+
+        public static void menu(MainFrm frm, string text)
+        {
+            foreach (string name in new[] { "mainMenu", "optMenu" })
+            {
+                foreach (ToolStripItem item in UiHelper.field<ContextMenuStrip>(frm, name).Items)
+                {
+                    if (item.Text == text)
+                    {
+                        item.PerformClick();
+                        return;
+                    }
+                }
+            }
+            throw new ArgumentException(text);
+        }
+
+        public static void click(Form frm, string button)
+        {
+            UiHelper.field<Button>(frm, button).PerformClick();
+        }
+
+        /// <summary>
+        /// Runs action, which opens a modal dialog, and pumps until every dialog answer was used.
+        /// </summary>
+        public static void run(Action action)
+        {
+            action();
+            UiHelper.pump(100);
+        }
+
+        public static byte[] notifyFrame(string mac, string code, string ip, int commId, int terId, string name)
+        {
+            byte[] f = new byte[94];
+            f[0] = 94;
+            f[5] = 13;
+            f[6] = 30;
+            for (int i = 0; i < 6; i++)
+            {
+                f[7 + i] = byte.Parse(mac.Substring(i * 2, 2), NumberStyles.HexNumber);
+            }
+            Encoding.ASCII.GetBytes(code).CopyTo(f, 13);
+            Encoding.ASCII.GetBytes("1.0").CopyTo(f, 21);
+            Encoding.GetEncoding("GB2312").GetBytes(name).CopyTo(f, 29);
+            putIp(f, 61, ip);
+            putIp(f, 65, "192.168.1.1");
+            putIp(f, 69, "255.255.255.0");
+            f[74] = 0x0F;
+            f[75] = 0xC3;
+            f[76] = (byte)commId;
+            f[77] = (byte)terId;
+            putIp(f, 78, "192.168.1.2");
+            f[82] = 0x0F;
+            f[83] = 0xAF;
+            f[85] = 30;
+            f[86] = 1;
+            f[93] = AjbMutual.calculateCheckSum(f);
+            return f;
+        }
+
+        private static void putIp(byte[] f, int index, string ip)
+        {
+            ip.Split('.').Select(byte.Parse).ToArray().CopyTo(f, index);
+        }
+
+        /// <summary>
+        /// A terminal's notify frame reaching the main window as AjbCommand hands it on.
+        /// </summary>
+        public static void notify(MainFrm frm, string mac, string code, string ip, int commId, int terId, string name = "终端")
+        {
+            byte[] f = notifyFrame(mac, code, ip, commId, terId, name);
+            Packet packet = Global.data.packetManage.getIdlePacket(f.Length);
+            Array.Copy(f, packet.buffer, f.Length);
+            packet.dataSize = (ushort)f.Length;
+            frm.onRecvPacket(packet);
+        }
+    }
+}
