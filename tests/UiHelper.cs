@@ -31,6 +31,20 @@ namespace Tests
             return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(target);
         }
 
+        /// <summary>
+        /// Lets the message loop run until done answers true or ms have passed; answers done().
+        /// </summary>
+        public static bool pumpUntil(Func<bool> done, int ms)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            return done();
+        }
+
         public static void pump(int ms)
         {
             DateTime end = DateTime.Now.AddMilliseconds(ms);

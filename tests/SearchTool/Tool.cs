@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -35,6 +36,28 @@ namespace Tests.SearchTool
             frm.Show();
             UiHelper.pump(100);
             return frm;
+        }
+
+        /// <summary>
+        /// Points the search at the terminal stand-in on this machine and starts it with these
+        /// terminals (its file's lines).
+        /// </summary>
+        public static Process startTerminals(params string[] terminals)
+        {
+            File.WriteAllText(path("search.ini"), "[config]\r\nsearchIp=127.0.0.1\r\nterPort=4135\r\nlocalPort=4133\r\n");
+            File.WriteAllLines(path("test_terminals.txt"), terminals);
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(Application.StartupPath, "Terminal.exe"), Path.Combine(Application.StartupPath, "test_terminals.txt") + " 4135");
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            Process terminal = new Process();
+            terminal.StartInfo = start;
+            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            terminal.OutputDataReceived += (s, e) => ready.Set();
+            terminal.Start();
+            terminal.BeginOutputReadLine();
+            ready.WaitOne(10000);
+            return terminal;
         }
 
         public static void stop(MainFrm frm)
