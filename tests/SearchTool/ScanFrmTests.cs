@@ -36,24 +36,6 @@ namespace Tests.SearchTool
             Tool.click(scan, "btnAdd");
         }
 
-        private static byte[] scanFile(params object[] rows)
-        {
-            MemoryStream ms = new MemoryStream();
-            ms.Write(new byte[] { 0xFF, 0xFF, 0, (byte)(rows.Length / 3) }, 0, 4);
-            for (int i = 0; i < rows.Length; i += 3)
-            {
-                ms.WriteByte((byte)(int)rows[i]);
-                for (int k = 0; k < 6; k++)
-                {
-                    ms.WriteByte(System.Convert.ToByte(((string)rows[i + 1]).Substring(k * 2, 2), 16));
-                }
-                byte[] name = Encoding.GetEncoding("GB2312").GetBytes((string)rows[i + 2]);
-                ms.WriteByte((byte)name.Length);
-                ms.Write(name, 0, name.Length);
-            }
-            return ms.ToArray();
-        }
-
         [Fact]
         public void ScansAreAddedModifiedImportedDeletedAndCleanedAndKeptAcrossARestart()
         {
@@ -73,7 +55,7 @@ namespace Tests.SearchTool
 
                 // the file brings a known MAC, whose replacement is confirmed, and a new one
                 Person.say("OK");
-                byte[] file = scanFile(12, "0011223344FF", "后门二", 13, "0011223344DD", "车库");
+                byte[] file = Tool.scanFile(12, "0011223344FF", "后门二", 13, "0011223344DD", "车库");
                 UiHelper.call(scan, "decodeFile", new BinaryReader(new MemoryStream(file)));
 
                 UiHelper.field<ListView>(scan, "lstScanInfo").Items[0].Selected = true;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -39,6 +40,32 @@ namespace Tests.SearchTool
         }
 
         /// <summary>
+        /// Starts a console stand-in from the runner's folder; what it prints goes to output.
+        /// </summary>
+        public static Process startStub(string exe, string args, List<string> output)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(Application.StartupPath, exe), args);
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            Process stub = new Process();
+            stub.StartInfo = start;
+            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
+            stub.OutputDataReceived += (s, e) =>
+            {
+                lock (output)
+                {
+                    output.Add(e.Data);
+                }
+                ready.Set();
+            };
+            stub.Start();
+            stub.BeginOutputReadLine();
+            ready.WaitOne(10000);
+            return stub;
+        }
+
+        /// <summary>
         /// Points the search at the terminal stand-in on this machine and starts it with these
         /// terminals (its file's lines).
         /// </summary>
@@ -46,18 +73,7 @@ namespace Tests.SearchTool
         {
             File.WriteAllText(path("search.ini"), "[config]\r\nsearchIp=127.0.0.1\r\nterPort=4135\r\nlocalPort=4133\r\n");
             File.WriteAllLines(path("test_terminals.txt"), terminals);
-            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(Application.StartupPath, "Terminal.exe"), Path.Combine(Application.StartupPath, "test_terminals.txt") + " 4135");
-            start.UseShellExecute = false;
-            start.RedirectStandardOutput = true;
-            start.RedirectStandardError = true;
-            Process terminal = new Process();
-            terminal.StartInfo = start;
-            System.Threading.ManualResetEvent ready = new System.Threading.ManualResetEvent(false);
-            terminal.OutputDataReceived += (s, e) => ready.Set();
-            terminal.Start();
-            terminal.BeginOutputReadLine();
-            ready.WaitOne(10000);
-            return terminal;
+            return startStub("Terminal.exe", Path.Combine(Application.StartupPath, "test_terminals.txt") + " 4135", new List<string>());
         }
 
         public static void stop(MainFrm frm)
@@ -110,6 +126,27 @@ namespace Tests.SearchTool
         {
             action();
             UiHelper.pump(100);
+        }
+
+        /// <summary>
+        /// A scan file: 0xFF 0xFF, the row count, then per row device number, MAC and name.
+        /// </summary>
+        public static byte[] scanFile(params object[] rows)
+        {
+            MemoryStream ms = new MemoryStream();
+            ms.Write(new byte[] { 0xFF, 0xFF, 0, (byte)(rows.Length / 3) }, 0, 4);
+            for (int i = 0; i < rows.Length; i += 3)
+            {
+                ms.WriteByte((byte)(int)rows[i]);
+                for (int k = 0; k < 6; k++)
+                {
+                    ms.WriteByte(Convert.ToByte(((string)rows[i + 1]).Substring(k * 2, 2), 16));
+                }
+                byte[] name = Encoding.GetEncoding("GB2312").GetBytes((string)rows[i + 2]);
+                ms.WriteByte((byte)name.Length);
+                ms.Write(name, 0, name.Length);
+            }
+            return ms.ToArray();
         }
 
         public static byte[] notifyFrame(string mac, string code, string ip, int commId, int terId, string name)
