@@ -46,6 +46,19 @@ namespace Tests
             fills.Add(new KeyValuePair<Type, Action<Form>>(typeof(T), f => act((T)f)));
         }
 
+        /// <summary>
+        /// Answers the next open file dialog (Mono's own form) with this file.
+        /// </summary>
+        public static void pickFile(string path)
+        {
+            Type dialog = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+            fills.Add(new KeyValuePair<Type, Action<Form>>(dialog, f =>
+            {
+                find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                click(f, "Open");
+            }));
+        }
+
         private static void tick(object sender, EventArgs e)
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
