@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using DaldeVex;
+using Xunit;
+
+namespace Tests.DaldeVex
+{
+    public class BelvanoMutualTests
+    {
+        private static byte[] frame(byte cmdType, byte subType, params byte[] body)
+        {
+            byte[] f = new byte[8 + body.Length];
+            f[0] = 0x55;
+            f[1] = (byte)(f.Length >> 8);
+            f[2] = (byte)f.Length;
+            f[3] = 0x07;
+            f[4] = cmdType;
+            f[5] = subType;
+            body.CopyTo(f, 6);
+            f[f.Length - 2] = BelvanoMutual.calculateCheckSum(f);
+            f[f.Length - 1] = 0x55;
+            return f;
+        }
+
+        [Fact]
+        public void TwoByteLengthFramesArePassedUpAndAResponseClearsItsRequest()
+        {
+            BelvanoMutual mutual = new BelvanoMutual();
+            List<byte[]> received = new List<byte[]>();
+            mutual.recvEvent += (s, p) => received.Add(AjbMutualTests.copy(p));
+            Assert.True(mutual.start(4311));
+            using (UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 4312)))
+            {
+                IPEndPoint tool = new IPEndPoint(IPAddress.Loopback, 4311);
+                byte[] req = frame(10, 0, 0x12, 0x34);
+                Assert.Equal(10, BelvanoMutual.getDataSize(req));
+                mutual.sendReq("127.0.0.1", 4312, req, req.Length, 5, 300);
+                Remote remote = mutual.remoteManage.findRemote("127.0.0.1", 4312);
+
+                byte[] big = frame(10, 2, new byte[300]);
+                byte[] shortened = frame(10, 2, 1);
+                shortened[2] = 20;
+                foreach (byte[] f in new[] { frame(10, 1), big, shortened, frame(139, 0) })
+                {
+                    peer.Send(f, f.Length, tool);
+                }
+                Assert.True(UiHelper.pumpUntil(() => received.Count == 3, 2000));
+                UiHelper.pump(200);
+                Assert.Equal(new[] { frame(10, 1), big, frame(139, 0) }, received);
+                Assert.Single(remote.packetList);
+                peer.Send(frame(138, 0), 8, tool);
+                Assert.True(UiHelper.pumpUntil(() => remote.packetList.Count == 0, 2000));
+                Assert.Equal(4, received.Count);
+                Assert.Equal(0x9D, BelvanoMutual.calculateCheckSum(frame(138, 4)));
+            }
+            mutual.close();
+        }
+    }
+}
