@@ -27,11 +27,16 @@ namespace SearchTool
             terCollect = Global.data.db.userdb.terinfoCollect;
             foreach (TerInfo info in terCollect.terList)
             {
-                ListViewItem item = new ListViewItem();
-                item.Tag = info;
-                displayToItem(item);
-                lstTerInfo.Items.Add(item);
+                displayToLst(info);
             }
+        }
+
+        private void displayToLst(TerInfo info)
+        {
+            ListViewItem item = new ListViewItem();
+            item.Tag = info;
+            displayToItem(item);
+            lstTerInfo.Items.Add(item);
         }
 
         private void displayToItem(ListViewItem item)
@@ -80,10 +85,7 @@ namespace SearchTool
                 readInput(info);
                 info.saveToDb(Global.data.db.userdb);
                 terCollect.terList.Add(info);
-                ListViewItem item = new ListViewItem();
-                item.Tag = info;
-                displayToItem(item);
-                lstTerInfo.Items.Add(item);
+                displayToLst(info);
             }
             catch (Exception ex)
             {

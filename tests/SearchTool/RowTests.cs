@@ -28,11 +28,6 @@ namespace Tests.SearchTool
             Tool.stop(frm);
         }
 
-        private string column(int col)
-        {
-            return string.Join(",", Tool.rows(frm).Items.Cast<ListViewItem>().Select(i => i.SubItems[col].Text));
-        }
-
         [Fact]
         public void ASearchListsEachTerminalOnceAndMarksConflicts()
         {
@@ -40,9 +35,9 @@ namespace Tests.SearchTool
             Tool.notify(frm, "0000000000A1", "ABC", "192.168.1.40", 2, 1, "丁");
             Tool.notify(frm, "0000000000B1", "ABC", "192.168.1.30", 3, 1, "戊");
             Global.data.searchCollect.analyConflict();
-            Assert.Equal("192.168.1.10,192.168.1.20,192.168.1.30,192.168.1.40,192.168.1.30", column(3));
+            Assert.Equal("192.168.1.10,192.168.1.20,192.168.1.30,192.168.1.40,192.168.1.30", Tool.column(frm, 3));
             Assert.Equal("5", UiHelper.field<TextBox>(frm, "etNum").Text);
-            Assert.Equal("有相同MAC地址,,有相同IP地址,有相同MAC地址,有相同IP地址", column(14));
+            Assert.Equal("有相同MAC地址,,有相同IP地址,有相同MAC地址,有相同IP地址", Tool.column(frm, 14));
             Assert.Equal(System.Drawing.Color.Red, Tool.rows(frm).Items[0].ForeColor);
             Assert.Equal(System.Drawing.Color.Black, Tool.rows(frm).Items[1].ForeColor);
             SearchInfo info = Tool.info(frm, 1);
@@ -71,8 +66,8 @@ namespace Tests.SearchTool
             Assert.Equal(new object[] { "新名", "192.168.1.10", (byte)7, 5000, (byte)1, "654321" },
                 new object[] { info.strTerName, info.strIp, info.commId, info.centerPort, info.dhcpFlg, info.strPsw });
             Assert.Equal("654321", Global.data.searchCollect.getPsw("0000000000A2"));
-            Assert.Equal("甲,新名,丙", column(2));
-            Assert.Equal("有相同IP地址,有相同IP地址,", column(14));
+            Assert.Equal("甲,新名,丙", Tool.column(frm, 2));
+            Assert.Equal("有相同IP地址,有相同IP地址,", Tool.column(frm, 14));
         }
 
         [Fact]
@@ -81,9 +76,9 @@ namespace Tests.SearchTool
             Tool.info(frm, 0).strCenterIp = "10.1.1.1";
             Tool.select(frm, 0);
             Tool.menu(frm, "参照修改");
-            Assert.Equal("192.168.1.10,192.168.1.11,192.168.1.12", column(3));
-            Assert.Equal("甲,设备1.2,设备1.3", column(2));
-            Assert.Equal("10.1.1.1,10.1.1.1,10.1.1.1", column(7));
+            Assert.Equal("192.168.1.10,192.168.1.11,192.168.1.12", Tool.column(frm, 3));
+            Assert.Equal("甲,设备1.2,设备1.3", Tool.column(frm, 2));
+            Assert.Equal("10.1.1.1,10.1.1.1,10.1.1.1", Tool.column(frm, 7));
             Assert.True(Tool.info(frm, 2).changed);
             Assert.False(Tool.info(frm, 0).changed);
         }
@@ -102,13 +97,13 @@ namespace Tests.SearchTool
             Tool.select(frm, 1);
             Tool.menu(frm, "匹配扫描");
             Assert.Equal(new[] { "不存在对应的扫描信息" }, Person.messages);
-            Assert.Equal("甲,扫描乙,丙", column(2));
+            Assert.Equal("甲,扫描乙,丙", Tool.column(frm, 2));
             Assert.False(Tool.info(frm, 0).changed);
 
             Tool.rows(frm).Items[2].Checked = true;
             Tool.rows(frm).Items[0].Checked = true;
             Tool.menu(frm, "匹配所有勾选项");
-            Assert.Equal("1,40,50", column(6));
+            Assert.Equal("1,40,50", Tool.column(frm, 6));
             Assert.True(Tool.info(frm, 2).changed);
         }
 
@@ -124,8 +119,8 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "自动调整编号"));
             Assert.Equal(new[] { "起始设备编号范围不正确" }, Person.messages);
-            Assert.Equal("239,0,0", column(5));
-            Assert.Equal("239,0,1", column(6));
+            Assert.Equal("239,0,0", Tool.column(frm, 5));
+            Assert.Equal("239,0,1", Tool.column(frm, 6));
         }
 
         [Fact]
@@ -140,7 +135,7 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "一键分配IP"));
             Assert.Equal(new[] { "网段格式不正确" }, Person.messages);
-            Assert.Equal("10.0.0.5,10.0.0.6,192.168.1.30", column(3));
+            Assert.Equal("10.0.0.5,10.0.0.6,192.168.1.30", Tool.column(frm, 3));
             Assert.True(Tool.info(frm, 1).changed);
         }
 
@@ -155,7 +150,7 @@ namespace Tests.SearchTool
             Assert.Equal(0, lst.Columns[1].Width);
 
             UiHelper.field<RadioButton>(frm, "rdShowError").Checked = true;
-            Assert.Equal("丙,丁", column(2));
+            Assert.Equal("丙,丁", Tool.column(frm, 2));
             Assert.Equal("2", UiHelper.field<TextBox>(frm, "etNum").Text);
             Assert.Equal(60, lst.Columns[1].Width);
             Assert.Equal(0, lst.Columns[8].Width);
@@ -163,7 +158,7 @@ namespace Tests.SearchTool
             Assert.Equal(120, lst.Columns[2].Width);
 
             UiHelper.field<RadioButton>(frm, "rdShowAll").Checked = true;
-            Assert.Equal("甲,乙,丙,丁", column(2));
+            Assert.Equal("甲,乙,丙,丁", Tool.column(frm, 2));
             Assert.Equal(0, lst.Columns[1].Width);
             Assert.Equal(65, lst.Columns[8].Width);
         }
@@ -194,12 +189,12 @@ namespace Tests.SearchTool
             Tool.notify(frm, "0000000000A3", "ABC", "192.168.1.31", 5, 3, "丙二");
             Tool.select(frm, 0);
             Tool.menu(frm, "恢复到上次修改");
-            Assert.Equal("甲,乙二,丙二", column(2));
+            Assert.Equal("甲,乙二,丙二", Tool.column(frm, 2));
 
             Tool.click(frm, "btnRestoreMod");
-            Assert.Equal("甲,乙,丙二", column(2));
-            Assert.Equal("192.168.1.10,192.168.1.20,192.168.1.31", column(3));
-            Assert.Equal("1,1,5", column(5));
+            Assert.Equal("甲,乙,丙二", Tool.column(frm, 2));
+            Assert.Equal("192.168.1.10,192.168.1.20,192.168.1.31", Tool.column(frm, 3));
+            Assert.Equal("1,1,5", Tool.column(frm, 5));
             Assert.Equal("恢复完毕", Person.messages.Last());
         }
     }

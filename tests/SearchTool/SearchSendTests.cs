@@ -34,11 +34,6 @@ namespace Tests.SearchTool
             terminal.Kill();
         }
 
-        private string column(int col)
-        {
-            return string.Join(",", Tool.rows(frm).Items.Cast<ListViewItem>().Select(i => i.SubItems[col].Text));
-        }
-
         private void search()
         {
             DateTime begin = DateTime.Now;
@@ -110,11 +105,11 @@ namespace Tests.SearchTool
                 && Tool.rows(frm).Items[1].SubItems[2].Text != "后门"
                 && Application.OpenForms.Count == 1, 20000));
             UiHelper.pump(200);
-            Assert.Equal("大门,新后门,车库", column(2));
-            Assert.Equal("192.168.1.101,192.168.1.103,192.168.1.105", column(3));
-            Assert.Equal("1,4,5", column(6));
-            Assert.Equal("4015,4016,4015", column(8));
-            Assert.Equal(",,密码错误", column(14));
+            Assert.Equal("大门,新后门,车库", Tool.column(frm, 2));
+            Assert.Equal("192.168.1.101,192.168.1.103,192.168.1.105", Tool.column(frm, 3));
+            Assert.Equal("1,4,5", Tool.column(frm, 6));
+            Assert.Equal("4015,4016,4015", Tool.column(frm, 8));
+            Assert.Equal(",,密码错误", Tool.column(frm, 14));
             Assert.Equal(System.Drawing.Color.Black, Tool.rows(frm).Items[1].ForeColor);
             Assert.Equal(System.Drawing.Color.Red, Tool.rows(frm).Items[2].ForeColor);
         }

@@ -88,6 +88,14 @@ namespace Tests.SearchTool
             return UiHelper.field<ListView>(frm, "lstRecord");
         }
 
+        /// <summary>
+        /// One column of every row, joined with commas.
+        /// </summary>
+        public static string column(MainFrm frm, int col)
+        {
+            return string.Join(",", rows(frm).Items.Cast<ListViewItem>().Select(i => i.SubItems[col].Text));
+        }
+
         public static SearchInfo info(MainFrm frm, int row)
         {
             return (SearchInfo)rows(frm).Items[row].Tag;
