@@ -10,7 +10,7 @@ namespace Tests.DaldeVex
         [Fact]
         public void TheLogWritesOnlyIntoAnExistingFolderTraceOnlyWhenEnabledExceptionsAlways()
         {
-            // Log puts its folder right after the base directory, which has no separator at its end here.
+            // Log puts its folder right after the base directory, as it is given.
             string folder = AppDomain.CurrentDomain.BaseDirectory + "logtest";
             if (Directory.Exists(folder))
             {

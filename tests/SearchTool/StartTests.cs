@@ -20,7 +20,7 @@ namespace Tests.SearchTool
             new TerInfo { strCode = "ABC", idNum = 2 }.saveToDb(Global.data.db.userdb);
             Tool.stop(first);
 
-            // Log puts its folder right after the base directory, which has no separator at its end here.
+            // Log puts its folder right after the base directory, as it is given.
             string logDir = AppDomain.CurrentDomain.BaseDirectory + "searchToolLog";
             if (Directory.Exists(logDir))
             {
