@@ -170,6 +170,20 @@ static int findKey(IniText *ini, int start, int end, const char *key, char *valu
     return -1;
 }
 
+/* A missing section (start < 0) is added at the end; answers its header line. */
+static int addSection(IniText *ini, const char *section, int start, int *end)
+{
+    char line[4096];
+    if (start >= 0)
+    {
+        return start;
+    }
+    snprintf(line, sizeof(line), "[%s]", section);
+    addLine(ini, ini->count, line);
+    *end = ini->count;
+    return ini->count - 1;
+}
+
 /* Copies at most size - 1 bytes and the terminating zero; answers the bytes copied. */
 static int copyOut(char *dest, int size, const char *src)
 {
@@ -236,13 +250,7 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
     }
     else
     {
-        if (start < 0)
-        {
-            snprintf(line, sizeof(line), "[%s]", section);
-            addLine(&ini, ini.count, line);
-            start = ini.count - 1;
-            end = ini.count;
-        }
+        start = addSection(&ini, section, start, &end);
         int pos = findKey(&ini, start, end, key, old);
         if (value == NULL)
         {
@@ -279,17 +287,10 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 int WritePrivateProfileSection(const char *section, const char *keys, const char *fileName)
 {
     IniText ini;
-    char line[8192];
     int end = 0;
     loadIni(fileName, &ini);
     int start = findSection(&ini, section, &end);
-    if (start < 0)
-    {
-        snprintf(line, sizeof(line), "[%s]", section);
-        addLine(&ini, ini.count, line);
-        start = ini.count - 1;
-        end = ini.count;
-    }
+    start = addSection(&ini, section, start, &end);
     while (end > start + 1)
     {
         removeLine(&ini, --end);
