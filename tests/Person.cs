@@ -16,6 +16,7 @@ namespace Tests
         public static List<string> messages = new List<string>();
         private static Queue<string> buttons = new Queue<string>();
         private static List<KeyValuePair<Type, Action<Form>>> fills = new List<KeyValuePair<Type, Action<Form>>>();
+        private static List<Form> seen = new List<Form>();
         private static Timer timer;
 
         public static void reset()
@@ -67,6 +68,10 @@ namespace Tests
                 {
                     continue;
                 }
+                if (!seen.Contains(form))
+                {
+                    seen.Add(form);
+                }
                 FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 if (text != null)
                 {
@@ -84,6 +89,23 @@ namespace Tests
                     return;
                 }
             }
+        }
+
+        /// <summary>
+        /// The program shows its dialogs with ShowDialog and leaves them to the garbage collector,
+        /// and Mono finalizes such a dialog by reaching back into its owner window. Before the
+        /// owner goes: the dialogs no one holds any more are finalized, and every window seen open
+        /// is disposed, the latest first.
+        /// </summary>
+        public static void disposeSeen()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            for (int i = seen.Count - 1; i >= 0; i--)
+            {
+                seen[i].Dispose();
+            }
+            seen.Clear();
         }
 
         public static void click(Control parent, string text)

@@ -51,8 +51,8 @@ namespace Tests.DaldeVex
                 Assert.Equal(new[] { frame(10, 1), big, frame(139, 0) }, received);
                 Assert.Single(remote.packetList);
                 peer.Send(frame(138, 0), 8, tool);
-                Assert.True(UiHelper.pumpUntil(() => remote.packetList.Count == 0, 2000));
-                Assert.Equal(4, received.Count);
+                // the receiving thread clears the request before it passes the response up
+                Assert.True(UiHelper.pumpUntil(() => remote.packetList.Count == 0 && received.Count == 4, 2000));
                 Assert.Equal(0x9D, BelvanoMutual.calculateCheckSum(frame(138, 4)));
             }
             mutual.close();

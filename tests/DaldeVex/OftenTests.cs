@@ -76,6 +76,7 @@ namespace Tests.DaldeVex
             Assert.True(letter.Handled);
             Assert.False(digit.Handled);
             Assert.False(dot.Handled);
+            Person.disposeSeen();
             frm.Dispose();
         }
 

@@ -79,22 +79,9 @@ namespace Tests.SearchTool
         public static void stop(MainFrm frm)
         {
             Global.data.close();
-            disposeOwned(frm);
+            Person.disposeSeen();
             frm.Dispose();
             UiHelper.pump(50);
-        }
-
-        /// <summary>
-        /// The dialogs the program opened and never disposed go before their owner: finalized
-        /// later, they would reach back into the disposed owner.
-        /// </summary>
-        private static void disposeOwned(Form owner)
-        {
-            foreach (Form owned in owner.OwnedForms)
-            {
-                disposeOwned(owned);
-                owned.Dispose();
-            }
         }
 
         public static ListView rows(MainFrm frm)
