@@ -21,7 +21,12 @@ namespace DaldeVexExample
             AjbMutual sender = new AjbMutual();
             receiver.recvEvent += (s, packet) =>
                 Console.WriteLine("received: {0}", Often.bytesToHexString(packet.buffer, 0, packet.dataSize));
-            sender.timeoutEvent += (s, packet) => Console.WriteLine("no acknowledgement");
+            bool timedOut = false;
+            sender.timeoutEvent += (s, packet) =>
+            {
+                timedOut = true;
+                Console.WriteLine("no acknowledgement");
+            };
             receiver.start(port);
             sender.start(port + 1);
 
@@ -37,7 +42,10 @@ namespace DaldeVexExample
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
             }
-            Console.WriteLine(remote.packetList.Count == 0 ? "acknowledged" : "still waiting");
+            if (!timedOut)
+            {
+                Console.WriteLine(remote.packetList.Count == 0 ? "acknowledged" : "still waiting");
+            }
             sender.close();
             receiver.close();
         }

@@ -155,7 +155,7 @@ namespace DaldeVex
                     item.resendCount++;
                     if (item.resendCount < packet.resendInterval)
                     {
-                        return;
+                        continue;
                     }
                     item.resendCount = 0;
                     item.resendTimes++;

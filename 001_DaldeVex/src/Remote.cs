@@ -51,7 +51,6 @@ namespace DaldeVex
                 resendTimes = 0;
                 resendCount = 0;
                 idleCount = 0;
-                mutual = null;
                 packetList = new List<Packet>();
                 address = new IPEndPoint(ipa, port);
             }

@@ -1030,6 +1030,7 @@ namespace SearchTool
                     }
                 }
 
+                Global.data.searchCollect.analyConflict();
             }
             catch (Exception ex)
             {
@@ -1214,6 +1215,7 @@ namespace SearchTool
                         break;
                     }
                 }
+                Global.data.searchCollect.analyConflict();
             }
             catch (Exception ex)
             {

@@ -100,12 +100,14 @@ namespace SearchTool
                     {
                         ScanInfo existInfo = scanCollect.scanList[foundPos];
                         string strTip = string.Format("MAC地址{0}已经存在，是否替换？", existInfo.strMac);
-                        if (true == Often.okCancelTip("提醒", strTip))
+                        if (false == Often.okCancelTip("提醒", strTip))
                         {
-                            lstScanInfo.Items.RemoveAt(foundPos);
-                            existInfo.deleteFromDb(Global.data.db.userdb);
-                            scanCollect.scanList.RemoveAt(foundPos);
+                            continue;
                         }
+                        lstScanInfo.Items.RemoveAt(foundPos);
+                        existInfo.deleteFromDb(Global.data.db.userdb);
+                        scanCollect.scanList.RemoveAt(foundPos);
+                        renumber(foundPos);
                     }
 
                     scanInfo.saveToDb(Global.data.db.userdb);
@@ -238,19 +240,24 @@ namespace SearchTool
                 scanInfo.deleteFromDb(Global.data.db.userdb);
                 lstScanInfo.Items.Remove(item);
                 scanCollect.scanList.Remove(scanInfo);
-                // Items after the removed row shift up by one and are renumbered from 1. Deleting
-                // index 1 of 5 turns the remaining indices 1..3 into numbers 2..4.
-                int number = lstScanInfo.Items.Count;
-                //重映射序号
-                for (int i = row; i < number; i++)
-                {
-                    item = lstScanInfo.Items[i];
-                    item.Text = (i + 1).ToString();
-                }
+                renumber(row);
             }
             catch (Exception ex)
             {
                 Global.log.outputException(ex);
+            }
+        }
+
+        private void renumber(int row)
+        {
+            // Items after the removed row shift up by one and are renumbered from 1. Deleting
+            // index 1 of 5 turns the remaining indices 1..3 into numbers 2..4.
+            int number = lstScanInfo.Items.Count;
+            //重映射序号
+            for (int i = row; i < number; i++)
+            {
+                ListViewItem item = lstScanInfo.Items[i];
+                item.Text = (i + 1).ToString();
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using DaldeVex;
+using Tests.SearchTool;
 using Xunit;
 
 namespace Tests.DaldeVex
@@ -99,6 +100,33 @@ namespace Tests.DaldeVex
         }
 
         [Fact]
+        public void ARemoteNotYetDueLeavesTheNextRemoteToItsOwnResends()
+        {
+            byte[] slow = frame(18, 30, 1);
+            mutual.sendReq("127.0.0.2", PEER, slow, slow.Length, 5, 1000);
+            byte[] req = frame(20, 30, 9);
+            mutual.sendReq("127.0.0.1", PEER, req, req.Length, 3, 200);
+            Assert.True(UiHelper.pumpUntil(() => timeouts.Count > 0, 2000));
+            Assert.False(pendingAt("127.0.0.1"));
+            Assert.True(pendingAt("127.0.0.2"));
+        }
+
+        [Fact]
+        public void AnIdleRemoteIsRecycledForANewAddressAndSendsItsRequests()
+        {
+            Remote idle = mutual.remoteManage.getRemote("127.0.0.2", PEER);
+            idle.idleCount = mutual.remoteManage.RECOVE_COUNT;
+            byte[] req = frame(17, 30, 4);
+            mutual.sendReq("127.0.0.1", PEER, req, req.Length, 3, 200);
+            Assert.Same(idle, mutual.remoteManage.findRemote("127.0.0.1", PEER));
+            Assert.True(UiHelper.pumpUntil(() => timeouts.Count > 0, 2000));
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(req, peerReceive());
+            }
+        }
+
+        [Fact]
         public void ARequestIsAcknowledgedUnlessRefusedAndPassedUpEitherWay()
         {
             fromPeer(frame(13, 30, 5, 6));
@@ -125,6 +153,30 @@ namespace Tests.DaldeVex
             UiHelper.pump(200);
             Assert.Equal(new[] { frame(9, 158) }, received);
             Assert.Equal(0, peer.Available);
+        }
+
+        private static List<string> runExample()
+        {
+            List<string> output = new List<string>();
+            Tool.startStub("DaldeVexExample.exe", "", output).WaitForExit();
+            return output;
+        }
+
+        [Fact]
+        public void TheExampleSaysAcknowledgedOnlyWhenItsRequestWasAcknowledged()
+        {
+            List<string> output = runExample();
+            Assert.Contains("acknowledged", output);
+            Assert.DoesNotContain("no acknowledgement", output);
+            // a program that holds the receiver's port without sharing it and never answers
+            using (Socket other = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                other.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);
+                other.Bind(new IPEndPoint(IPAddress.Any, 4201));
+                output = runExample();
+            }
+            Assert.Contains("no acknowledgement", output);
+            Assert.DoesNotContain("acknowledged", output);
         }
 
         [Fact]

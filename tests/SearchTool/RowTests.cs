@@ -108,8 +108,10 @@ namespace Tests.SearchTool
         }
 
         [Fact]
-        public void AdjustingNumbersWrapsPast239ToTheNextCommId()
+        public void AdjustingNumbersWrapsPast239ToTheNextCommIdAndRechecksConflicts()
         {
+            Tool.info(frm, 2).terId = 2;
+            Global.data.searchCollect.analyConflict();
             Person.fill<TerIdFrm>(f =>
             {
                 Person.type(f, "etCommId", "239", "etTerId", "240");
@@ -121,11 +123,14 @@ namespace Tests.SearchTool
             Assert.Equal(new[] { "起始设备编号范围不正确" }, Person.messages);
             Assert.Equal("239,0,0", Tool.column(frm, 5));
             Assert.Equal("239,0,1", Tool.column(frm, 6));
+            Assert.Equal(",,", Tool.column(frm, 14));
         }
 
         [Fact]
-        public void RangeIpGivesTheRowsAddressesUpToTheEnd()
+        public void RangeIpGivesTheRowsAddressesUpToTheEndAndRechecksConflicts()
         {
+            Tool.info(frm, 2).strIp = "192.168.1.20";
+            Global.data.searchCollect.analyConflict();
             Person.fill<RangeIpFrm>(f =>
             {
                 Person.type(f, "etPrefix", "10.0", "etStart", "5", "etEnd", "6");
@@ -135,7 +140,8 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "一键分配IP"));
             Assert.Equal(new[] { "网段格式不正确" }, Person.messages);
-            Assert.Equal("10.0.0.5,10.0.0.6,192.168.1.30", Tool.column(frm, 3));
+            Assert.Equal("10.0.0.5,10.0.0.6,192.168.1.20", Tool.column(frm, 3));
+            Assert.Equal(",,", Tool.column(frm, 14));
             Assert.True(Tool.info(frm, 1).changed);
         }
 

@@ -40,7 +40,7 @@ namespace Tests.SearchTool
         public void ScansAreAddedModifiedImportedDeletedAndCleanedAndKeptAcrossARestart()
         {
             MainFrm frm = Tool.start(true);
-            string[] afterEdits = null, storedAfterEdits = null;
+            string[] afterImport = null, afterEdits = null, storedAfterEdits = null;
             Person.fill<ScanFrm>(scan =>
             {
                 add(scan, "门口", "5", "00aa11bb22cc");
@@ -53,10 +53,12 @@ namespace Tests.SearchTool
                 Person.type(scan, "etName", "大门", "etTerId", "9", "etMac", "00AA11BB22CC");
                 Tool.click(scan, "btnMod");
 
-                // the file brings a known MAC, whose replacement is confirmed, and a new one
-                Person.say("OK");
-                byte[] file = Tool.scanFile(12, "0011223344FF", "后门二", 13, "0011223344DD", "车库");
+                // the file brings a known MAC, whose replacement is confirmed, a new one and a
+                // known MAC whose replacement is cancelled
+                Person.say("OK", "Cancel");
+                byte[] file = Tool.scanFile(12, "0011223344FF", "后门二", 13, "0011223344DD", "车库", 14, "0011223344EE", "侧门二");
                 UiHelper.call(scan, "decodeFile", new BinaryReader(new MemoryStream(file)));
+                afterImport = texts(scan);
 
                 UiHelper.field<ListView>(scan, "lstScanInfo").Items[0].Selected = true;
                 Tool.click(scan, "btnDel");
@@ -66,7 +68,8 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "扫描管理"));
 
-            Assert.Equal(new[] { "相同的MAC地址已经存在", "MAC地址为空或格式不正确", "MAC地址0011223344FF已经存在，是否替换？" }, Person.messages);
+            Assert.Equal(new[] { "相同的MAC地址已经存在", "MAC地址为空或格式不正确", "MAC地址0011223344FF已经存在，是否替换？", "MAC地址0011223344EE已经存在，是否替换？" }, Person.messages);
+            Assert.Equal(new[] { "1 大门 9 00AA11BB22CC", "2 侧门 7 0011223344EE", "3 后门二 12 0011223344FF", "4 车库 13 0011223344DD" }, afterImport);
             Assert.Equal(new[] { "1 侧门 7 0011223344EE", "2 后门二 12 0011223344FF", "3 车库 13 0011223344DD" }, afterEdits);
             Assert.Equal(new[] { "3 侧门 7 0011223344EE", "4 后门二 12 0011223344FF", "5 车库 13 0011223344DD" }, storedAfterEdits);
             Tool.stop(frm);
