@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Net.Sockets;
 
@@ -70,6 +71,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void addToWait(Packet packet)
         {
             try
@@ -115,6 +117,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void sendCallback(IAsyncResult ar)
         {
             try
@@ -141,6 +144,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void recvCallback(IAsyncResult ar)
         {
             try

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace DaldeVex
@@ -67,6 +68,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void sendRsp(string strIp, int port, byte[] buffer, int dataSize)
         {
             try
@@ -80,6 +82,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void sendReq(string strIp, int port, byte[] buffer, int dataSize, int resendTimes,int resendInterval)
         {
             try
@@ -103,6 +106,7 @@ namespace DaldeVex
             sendReal(remote, buffer, dataSize, resendTimes, resendInterval);
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void sendReal(Remote remote, byte[] buffer, int dataSize, int resendTimes, int resendInterval)
         {
             try
@@ -133,6 +137,7 @@ namespace DaldeVex
             resendCheck();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void resendCheck()
         {     
             try

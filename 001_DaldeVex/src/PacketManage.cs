@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace DaldeVex
 {
@@ -25,6 +26,7 @@ namespace DaldeVex
             idleList1024 = new List<Packet>();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void recovePacket(Packet packet)
         {
             try
@@ -59,6 +61,7 @@ namespace DaldeVex
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public Packet getIdlePacket(int bufferSize)
         {
             try

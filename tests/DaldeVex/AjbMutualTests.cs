@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Windows.Forms;
 using DaldeVex;
 using Tests.SearchTool;
 using Xunit;
@@ -109,6 +111,29 @@ namespace Tests.DaldeVex
             Assert.True(UiHelper.pumpUntil(() => timeouts.Count > 0, 2000));
             Assert.False(pendingAt("127.0.0.1"));
             Assert.True(pendingAt("127.0.0.2"));
+        }
+
+        [Fact]
+        public void RequestsToTenLinksAtOnceAreAllAcknowledgedWhileTheAnswersArriveOnTheirOwnThread()
+        {
+            List<AjbMutual> terminals = new List<AjbMutual>();
+            for (int i = 0; i < 10; i++)
+            {
+                terminals.Add(new AjbMutual());
+                Assert.True(terminals[i].start(4320 + i));
+            }
+            for (int n = 0; n < 1000; n++)
+            {
+                for (int i = 0; i < 10; i++)
+                {
+                    byte[] req = frame(17, 30, (byte)n);
+                    mutual.sendReq("127.0.0.1", 4320 + i, req, req.Length, 3, 500);
+                }
+                Application.DoEvents();
+            }
+            Assert.True(UiHelper.pumpUntil(() => Enumerable.Range(4320, 10).All(port => mutual.remoteManage.findRemote("127.0.0.1", port).packetList.Count == 0), 20000));
+            Assert.Empty(timeouts);
+            terminals.ForEach(t => t.close());
         }
 
         [Fact]
