@@ -175,7 +175,7 @@ namespace Tests.SearchTool
             UiHelper.field<CheckBox>(frm, "ckSelAll").Checked = true;
             Assert.Equal(3, Tool.rows(frm).CheckedItems.Count);
             UiHelper.field<CheckBox>(frm, "ckSelAll").Checked = false;
-            Assert.Equal(0, Tool.rows(frm).CheckedItems.Count);
+            Assert.Empty(Tool.rows(frm).CheckedItems);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace Tests.SearchTool
         {
             download("135", () => Person.messages.Count == 1);
             Assert.Equal(new[] { "验证码不存在" }, Person.messages);
-            Assert.Equal(1, served.Count);
+            Assert.Single(served);
 
             download("1357", () => Person.messages.Count == 2);
             Assert.Equal(new[] { "验证码不存在", "验证码不存在" }, Person.messages);
