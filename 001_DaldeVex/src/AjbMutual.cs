@@ -151,7 +151,8 @@ namespace DaldeVex
                 for (int i = 0; i < cPsw.Length && i < 6; i += 2)
                 {
                     tempByte = (byte)(cPsw[i] - '0');
-                    tempByte = (byte)((tempByte << 4) | (byte)(cPsw[i + 1] - '0'));
+                    // An odd last digit gets 0xf below it, as a 4-digit password gets 0xff after it.
+                    tempByte = (byte)((tempByte << 4) | (i + 1 < cPsw.Length ? (byte)(cPsw[i + 1] - '0') : 0x0f));
                     buffer[index] = tempByte;
                     index++;
                 }

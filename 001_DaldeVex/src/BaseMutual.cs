@@ -114,6 +114,8 @@ namespace DaldeVex
             catch (Exception ex)
             {
                 trace(ex);
+                // A packet that can't be sent leaves the queue as a sent one does, so the rest go.
+                sendCallback(null);
             }
         }
 
@@ -137,6 +139,10 @@ namespace DaldeVex
                 }
 
                 sendFirst();
+                if (ar != null)
+                {
+                    ((UdpClient)ar.AsyncState).EndSend(ar);
+                }
             }
             catch (Exception ex)
             {

@@ -61,10 +61,6 @@ namespace DaldeVex
         {
             try
             {
-                if (remote.packetList.Count <= 0)
-                {
-                    return;
-                }
                 if (!checkAndHandleRsp(remote, cmdType))
                 {
                     foreach (Remote item in remoteManage.remoteList)

@@ -132,7 +132,15 @@ namespace DaldeVex
 
         protected virtual void runEventProc(object sender, EventArgs e)
         {
-            eventProc(userData);
+            try
+            {
+                eventProc(userData);
+            }
+            catch (Exception ex)
+            {
+                // A run that throws is traced; the later runs still come.
+                Often.trace(ex);
+            }
         }
 
         public object userData;

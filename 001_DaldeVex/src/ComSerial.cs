@@ -49,7 +49,7 @@ namespace DaldeVex
                     }
                     else
                     {
-                        serial.Close();
+                        close();
                     }
                 }
 
@@ -60,8 +60,8 @@ namespace DaldeVex
                 serial.Open();
                 if (!serial.IsOpen) { return false; }
 
-                // Each successful open adds another DataReceived handler and a new timer, so
-                // opening again after close adds duplicate handlers.
+                // Each successful open adds a DataReceived handler and a new timer; close() takes
+                // both away again.
                 serial.DataReceived += new SerialDataReceivedEventHandler(recvData);
 
                 timer = new Timer();
@@ -85,6 +85,7 @@ namespace DaldeVex
             try
             {
                 if( !serial.IsOpen) {	return;}
+                serial.DataReceived -= new SerialDataReceivedEventHandler(recvData);
                 serial.Close();
                 serial.Dispose();
 
@@ -149,8 +150,8 @@ namespace DaldeVex
                     {
                         // The first send counts as one try. The packet stays queued until its
                         // tries are used up.
-                        addToWait(buffer, datasize, resendTimes, resendInterval);
-                        sendFirstPacket();
+                        addToWait(buffer, datasize, resendTimes - 1, resendInterval);
+                        sendReal(buffer, datasize);
                     }
                     else
                     {

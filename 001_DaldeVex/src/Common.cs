@@ -61,7 +61,7 @@ namespace DaldeVex
         private static extern bool GetPrivateProfileSection
               (
                  string section,    //ini文件中的字段名
-                 StringBuilder sbReturnedStrings, //读取字符串的缓冲区
+                 byte[] returnedBytes, //读取字符串的缓冲区
                  int stringBufferSize, //缓冲区大小
                  string fileName    //ini文件的文件名
               );
@@ -107,29 +107,30 @@ namespace DaldeVex
         //读指定的段
         public string[] readSection(string section)
         {
-            // Section is read into a 1024-char buffer; a longer section is cut off. The result has
-            // "key=value" entries split on NUL and ends with empty strings.
-            StringBuilder sbResult = new StringBuilder(1024);
-            if (!GetPrivateProfileSection(section, sbResult, 1024, this.strFileName))
+            // Section is read into a 1024-byte buffer; a longer section is cut off. The result has
+            // "key=value" entries split on NUL; a byte buffer keeps the NULs that a StringBuilder
+            // would stop at.
+            byte[] result = new byte[1024];
+            if (!GetPrivateProfileSection(section, result, 1024, this.strFileName))
             {
                 return null;
             }
 
-            string str = sbResult.ToString();
+            string str = Encoding.Default.GetString(result).TrimEnd('\0');
             return str.Split('\0');
         }
 
         //删除指定的项目
         public void deleteKey(string section, string key)
         {
-            // Writes an empty value; the key stays in the file with nothing after "=".
-            WritePrivateProfileString(section, key,"", this.strFileName);
+            // A null value removes the key.
+            WritePrivateProfileString(section, key, null, this.strFileName);
         }
 
         //删除指定的段落
         public void deleteSection(string section)
         {
-            WritePrivateProfileString(section, "", "", this.strFileName);
+            WritePrivateProfileString(section, null, null, this.strFileName);
         }
     }
 
@@ -337,12 +338,15 @@ namespace DaldeVex
 
         public void close()
         {
-            if (null != this.writer)
+            lock (this)
             {
-                this.output("close", "关闭日志");
-                this.nextLine();
-                this.writer.Close();
-                this.writer = null;
+                if (null != this.writer)
+                {
+                    this.output("close", "关闭日志");
+                    this.nextLine();
+                    this.writer.Close();
+                    this.writer = null;
+                }
             }
         }
 

@@ -89,8 +89,7 @@ namespace DaldeVex
                 this.headerView.Height = 24;
                 this.headerView.BackColor = this.BackColor;
                 
-                this.headerView.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top
-                    | AnchorStyles.Bottom;
+                this.headerView.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
 
                 // Leaves 30 pixels: about 5 for the border and 25 for the vertical scroll bar, so
                 // columns are not hidden behind it.
@@ -132,8 +131,7 @@ namespace DaldeVex
                     lstView.BackColor = this.headerView.BackColor;
                     lstView.BorderStyle = BorderStyle.None;
                     lstView.Name = "lstview" + tt;               
-                    lstView.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top
-                    | AnchorStyles.Bottom;
+                    lstView.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
 
                     ++tt;
 

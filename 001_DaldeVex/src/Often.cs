@@ -26,9 +26,8 @@ namespace DaldeVex
          */
         public static void limitInputNumber(Object sender, KeyPressEventArgs e)
         {
-            // Digits, backspace (char 8) and '.' get through. More than one dot is still accepted,
-            // so this does not ensure that the text parses as a number.
-            if ((e.KeyChar >= '0' && e.KeyChar <= '9') || e.KeyChar == (char)8 || e.KeyChar == '.')
+            // Digits and backspace (char 8) get through.
+            if ((e.KeyChar >= '0' && e.KeyChar <= '9') || e.KeyChar == (char)8)
             {
                 e.Handled = false;
             }
@@ -60,7 +59,7 @@ namespace DaldeVex
    */
         public static void limitInputNumAndDot(Object sender, KeyPressEventArgs e)
         {
-            // Allows the same keys as limitInputNumber, so the two filters behave the same.
+            // Allows the keys of limitInputNumber and '.'.
             if ((e.KeyChar >= '0' && e.KeyChar <= '9') || e.KeyChar == '.' || e.KeyChar == (char)8)
             {
                 e.Handled = false;
@@ -300,8 +299,8 @@ namespace DaldeVex
         {
             try
             {
-                // The string ends at the first zero byte at or after index. When there is no zero,
-                // length is 0 and the result is "".
+                // The string ends at the first zero byte at or after index, or at the end of the
+                // buffer when there is no zero.
                 int length = zeroOffsetPos(buffer, index);
 
                 return Encoding.ASCII.GetString(buffer, index, length);
@@ -332,7 +331,7 @@ namespace DaldeVex
 
         /// <summary>
         /// Returns the distance from index to the next zero byte. When no zero is found it returns
-        /// 0, the same as a zero at index itself.
+        /// the distance to the end of the buffer.
         /// </summary>
         private static int zeroOffsetPos(byte[] buffer, int index)
         {
@@ -342,7 +341,7 @@ namespace DaldeVex
 
             }
 
-            return 0;
+            return buffer.Length - index;
         }
 
 

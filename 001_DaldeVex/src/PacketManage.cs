@@ -82,9 +82,13 @@ namespace DaldeVex
                 {
                     return getIdlePacket(idleList548, PACKET_LENGTH548);
                 }
-                else
+                else if (bufferSize <= PACKET_LENGTH1024)
                 {
                     return getIdlePacket(idleList1024, PACKET_LENGTH1024);
+                }
+                else
+                {
+                    return new Packet(bufferSize);
                 }
             }
             catch (Exception ex)

@@ -51,6 +51,11 @@ namespace DaldeVex
             {
                 return;
             }
+            if (this.frm.InvokeRequired)
+            {
+                this.frm.Invoke(new MethodInvoker(this.close));
+                return;
+            }
 
             this.frm.Close();
             this.isOpen = false;
@@ -58,6 +63,11 @@ namespace DaldeVex
 
         public void setTip(String strTip)
         {
+            if (this.frm.InvokeRequired)
+            {
+                this.frm.Invoke(new Action<String>(this.setTip), strTip);
+                return;
+            }
             this.frm.Tip = strTip;
         }
     }

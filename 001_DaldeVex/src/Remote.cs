@@ -42,6 +42,8 @@ namespace DaldeVex
             catch (Exception ex)
             {
                 trace(ex);
+                // A malformed address makes no remote: RemoteManage lists none and answers null.
+                throw;
             }
         }
         public void init(IPAddress ipa, int port)

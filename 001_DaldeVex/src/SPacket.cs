@@ -114,9 +114,12 @@ namespace DaldeVex
                 if (bufferSize <= PACKET_LENGTH548)
                 { return getIdlePacket(idleList548, PACKET_LENGTH548); }
 
-                // Requests over 1024 bytes still get a 1024-byte buffer, and the block copy in
-                // addToWait then fails.
-                return getIdlePacket(idleList1024, PACKET_LENGTH1024);
+                if (bufferSize <= PACKET_LENGTH1024)
+                { return getIdlePacket(idleList1024, PACKET_LENGTH1024); }
+
+                // Requests over 1024 bytes get a buffer of their own size, which recovePacket
+                // leaves to the garbage collector.
+                return new SPacket(bufferSize);
             }
             catch (Exception ex)
             {

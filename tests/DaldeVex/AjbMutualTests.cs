@@ -86,6 +86,15 @@ namespace Tests.DaldeVex
         }
 
         [Fact]
+        public void APacketThatCannotBeSentLeavesTheQueueToThePacketsBehindIt()
+        {
+            byte[] rsp = frame(17, 158);
+            mutual.sendRsp("", PEER, rsp, rsp.Length);
+            mutual.sendRsp("127.0.0.1", PEER, rsp, rsp.Length);
+            Assert.Equal(rsp, peerReceive());
+        }
+
+        [Fact]
         public void TimeoutEventFiresAfterTheResends()
         {
             byte[] req = frame(20, 30, 9);

@@ -25,6 +25,29 @@ namespace Tests.DaldeVex
             });
             Assert.Equal(new[] { "完成50%" }, shownTips);
             Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "进度");
+
+            // the work runs on a thread of its own, as open() directs, where touching the dialog
+            // directly throws once such calls are checked
+            Control.CheckForIllegalCrossThreadCalls = true;
+            List<System.Exception> errors = new List<System.Exception>();
+            ProgressTip worker = new ProgressTip();
+            worker.open(t => new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    t.setTip("完成100%");
+                    t.close();
+                }
+                catch (System.Exception e)
+                {
+                    errors.Add(e);
+                    Form dialog = Application.OpenForms.Cast<Form>().Last();
+                    dialog.BeginInvoke(new MethodInvoker(dialog.Close));
+                }
+            }).Start());
+            Control.CheckForIllegalCrossThreadCalls = false;
+            Assert.Empty(errors);
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "进度");
         }
 
         private static ListGroupView group(string name, int rows)
@@ -53,6 +76,11 @@ namespace Tests.DaldeVex
             frm.Show();
             panel.shown();
 
+            // a taller window stretches the panel but not its header and lists
+            frm.Height += 200;
+            ListView header = (ListView)panel.Controls[0];
+            Assert.Equal(24, header.Height);
+            Assert.Equal(first.expandHeight, first.lstContent.Height);
             int secondTop = second.headerPanel.Top, thirdTop = third.lstContent.Top;
             Assert.Equal(first.lstContent.Bottom, secondTop);
             Assert.Equal(2, first.lstContent.Columns.Count);
@@ -67,7 +95,6 @@ namespace Tests.DaldeVex
             Assert.Equal(thirdTop, third.lstContent.Top);
             Assert.Equal("-", first.labelCollapse.Text);
 
-            ListView header = (ListView)panel.Controls[0];
             header.Columns[1].Width = 150;
             Assert.All(new[] { first, second, third }, g => Assert.Equal(150, g.lstContent.Columns[1].Width));
             frm.Dispose();

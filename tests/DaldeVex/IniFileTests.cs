@@ -39,5 +39,21 @@ namespace Tests.DaldeVex
             Assert.Equal("a.data", opt.readString("EPR1.0", "configData", "error"));
             Assert.Contains("configExe = Tool.exe\r\nconfigData=a.data\r\n\r\n[ABC2.1]", File.ReadAllText(path));
         }
+
+        [Fact]
+        public void ASectionIsReadWholeAndDeletingAKeyOrASectionTakesItOut()
+        {
+            string path = Application.StartupPath + "\\sections.ini";
+            File.Delete(path);
+            IniFile ini = new IniFile(path);
+            ini.writeString("EPR1.0", "configExe", "Tool.exe");
+            ini.writeString("EPR1.0", "configData", "a.data");
+            ini.writeString("ABC2.1", "configExe", "Other.exe");
+            Assert.Equal(new[] { "configExe=Tool.exe", "configData=a.data" }, ini.readSection("EPR1.0"));
+            ini.deleteKey("EPR1.0", "configData");
+            Assert.Equal("none", ini.readString("EPR1.0", "configData", "none"));
+            ini.deleteSection("EPR1.0");
+            Assert.Equal(new[] { "[ABC2.1]", "configExe=Other.exe" }, File.ReadAllLines(path));
+        }
     }
 }

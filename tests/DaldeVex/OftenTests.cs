@@ -23,6 +23,7 @@ namespace Tests.DaldeVex
             byte[] text = { 0x41, 0x42, 0, 0xD6, 0xD5, 0xB6, 0xCB, 0 };
             Assert.Equal("AB", Often.getAsciiString(text, 0));
             Assert.Equal("终端", Often.getGb2312String(text, 3));
+            Assert.Equal("AB", Often.getAsciiString(new byte[] { 0x41, 0x42 }, 0));
             Assert.Equal(new byte[] { 0xD6, 0xD5, 0xB6, 0xCB }, Often.strToGb2312Bytes("终端"));
             Assert.Equal(new byte[] { 0x41, 0x42 }, Often.strToAsciiBytes("AB"));
 
