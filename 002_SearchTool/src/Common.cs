@@ -188,13 +188,13 @@ namespace SearchTool
         /// <returns></returns>
         static int zeroOffsetPos(Byte[] buffer, int index)
         {
-            // If no terminating 0 is found, the length is 0 and the caller gets an empty string.
+            // If no terminating 0 is found, the string runs to the end of the buffer.
             for (int i = index; i < buffer.Length; i++)
             {
                 if (0 == buffer[i])
                     return i - index;
             }
-            return 0;
+            return buffer.Length - index;
         }
 
         /// <summary>
@@ -263,15 +263,14 @@ namespace SearchTool
         /// <returns></returns>
         public static bool checkRange(TextBox et, string tip, int min, int max)
         {
-            // Int32.Parse throws on text that is not numeric; callers pair this with the
-            // digit-only key filter.
+            // Text that is not a number, or too long for an int, gets the range message too.
             if (!checkEmpty(et, tip))
             {
                 return false;
             }
 
-            int inputNum = Int32.Parse(et.Text);
-            if (inputNum < min || inputNum > max)
+            int inputNum;
+            if (!Int32.TryParse(et.Text, out inputNum) || inputNum < min || inputNum > max)
             {
                 MessageBox.Show(tip + "范围不正确");
                 return false;

@@ -197,6 +197,10 @@ namespace SearchTool
                 {
                     return;
                 }
+                if (false == checkInput())
+                {
+                    return;
+                }
                 ScanInfo scanInfo = scanCollect.scanList[row];
                 // The duplicate check is skipped when the MAC is unchanged apart from case, since
                 // the record would otherwise match itself.
@@ -205,8 +209,6 @@ namespace SearchTool
                     MessageBox.Show("相同的MAC地址已经存在");
                     return;
                 }
-                // A non-numeric device number throws here, before any field changes, so the edit
-                // is dropped and logged.
                 scanInfo.terId = int.Parse(etTerId.Text);
                 scanInfo.strMac = etMac.Text.ToUpper();
                 scanInfo.strName = etName.Text;
@@ -401,7 +403,11 @@ namespace SearchTool
                         return;
                     }
                     // writer is only set here, so a type 2 or 3 packet arriving first throws and
-                    // is logged.
+                    // is logged. A transfer that starts again closes the file of the one before.
+                    if (null != writer)
+                    {
+                        writer.Close();
+                    }
                     writer = new BinaryWriter(File.Open(strFilePath, FileMode.OpenOrCreate));
                 }
                 else if (subType == 2)//包内容，写文件

@@ -52,6 +52,8 @@ namespace Tests.SearchTool
                 UiHelper.field<ListView>(scan, "lstScanInfo").Items[0].Selected = true;
                 Person.type(scan, "etName", "大门", "etTerId", "9", "etMac", "00AA11BB22CC");
                 Tool.click(scan, "btnMod");
+                Person.type(scan, "etMac", "00AA11BB22C");
+                Tool.click(scan, "btnMod");
 
                 // the file brings a known MAC, whose replacement is confirmed, a new one and a
                 // known MAC whose replacement is cancelled
@@ -68,7 +70,7 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "扫描管理"));
 
-            Assert.Equal(new[] { "相同的MAC地址已经存在", "MAC地址为空或格式不正确", "MAC地址0011223344FF已经存在，是否替换？", "MAC地址0011223344EE已经存在，是否替换？" }, Person.messages);
+            Assert.Equal(new[] { "相同的MAC地址已经存在", "MAC地址为空或格式不正确", "MAC地址为空或格式不正确", "MAC地址0011223344FF已经存在，是否替换？", "MAC地址0011223344EE已经存在，是否替换？" }, Person.messages);
             Assert.Equal(new[] { "1 大门 9 00AA11BB22CC", "2 侧门 7 0011223344EE", "3 后门二 12 0011223344FF", "4 车库 13 0011223344DD" }, afterImport);
             Assert.Equal(new[] { "1 侧门 7 0011223344EE", "2 后门二 12 0011223344FF", "3 车库 13 0011223344DD" }, afterEdits);
             Assert.Equal(new[] { "3 侧门 7 0011223344EE", "4 后门二 12 0011223344FF", "5 车库 13 0011223344DD" }, storedAfterEdits);

@@ -62,6 +62,12 @@ namespace Tests.SearchTool
             });
             Tool.run(() => Tool.menu(frm, "自动调整编号"));
             Assert.Equal(new[] { 20, 24, 25 }, Enumerable.Range(0, 3).Select(i => (int)Tool.info(frm, i).terId));
+
+            // an EFG at 6 listed before an ABC at 4, which takes 4..7
+            Tool.notify(frm, "000000000004", "EFG", "10.0.0.4", 3, 6);
+            Tool.notify(frm, "000000000005", "ABC", "10.0.0.5", 3, 4);
+            Global.data.searchCollect.analyConflict();
+            Assert.Equal(new[] { "设备地址冲突", "设备地址冲突" }, Enumerable.Range(3, 2).Select(i => Tool.rows(frm).Items[i].SubItems[14].Text));
             Tool.stop(frm);
         }
     }

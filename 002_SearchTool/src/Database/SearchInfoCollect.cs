@@ -208,11 +208,11 @@ namespace SearchTool.Database
                     terInfo = terCollect.find(iInfo.strCode);
                     if (null != terInfo)
                     {
-                        analyTerIdReal(iInfo, terInfo.idNum, j + 1);
+                        analyTerIdReal(iInfo, terInfo.idNum, 0);
                     }
                     else
                     {
-                        analyTerIdReal(iInfo, 1, j + 1);
+                        analyTerIdReal(iInfo, 1, 0);
                     }
                 }
             }
@@ -230,10 +230,10 @@ namespace SearchTool.Database
                 for (int j = startPos; j < searchList.Count; j++)
                 {
                     jInfo = searchList[j];
-                    // Within the same commId, a later item conflicts if its terId falls in
+                    // Within the same commId, any other item conflicts if its terId falls in
                     // [si.terId, si.terId + idNum - 1]; for example terId 5 with idNum 3 covers 5
-                    // to 7.
-                    if (si.commId == jInfo.commId && jInfo.terId >= si.terId && jInfo.terId <= (si.terId + idNum - 1))
+                    // to 7. Each item's range is tested, so an overlap shows in either order.
+                    if (si != jInfo && si.commId == jInfo.commId && jInfo.terId >= si.terId && jInfo.terId <= (si.terId + idNum - 1))
                     {
                         if (!si.conflict)
                         {

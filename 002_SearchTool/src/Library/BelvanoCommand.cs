@@ -41,8 +41,8 @@ namespace SearchTool.Library
     }
 
     /// <summary>
-    /// Builds and sends packets to terminals through one shared 256-byte buffer, so calls that
-    /// overlap would overwrite each other's packet.
+    /// Builds requests in one shared 256-byte buffer on the window's thread; acknowledgements,
+    /// sent from the receiving thread, are built in a buffer of their own.
     /// </summary>
     class BelvanoCommand
     {
@@ -130,6 +130,7 @@ namespace SearchTool.Library
                     start();
                 }
 
+                byte[] buffer = new byte[8];
                 buffer[0] = 0x55;
                 buffer[1] = 0x00;
                 buffer[2] = 0x08;
