@@ -28,34 +28,46 @@ namespace SqliteDb
             }
         }
 
-        public void beginTransaction()
+        public bool beginTransaction()
         {
             try
             {
-                // On failure transaction stays null or keeps its earlier value, and endTransaction
-                // then commits that value or throws and traces.
+                // On failure false is returned and transaction keeps its value, null once an
+                // endTransaction has run, so the endTransaction that follows returns false.
                 transaction = command.Connection.BeginTransaction();
+                return true;
             }
             catch(Exception ex)
             {
                 SqliteTrace.trace(ex);
+                return false;
             }
             
         }
 
         /// <summary>
-        /// Commits only; there is no rollback path, and an uncommitted transaction is left for
-        /// disposal to discard.
+        /// Commits and returns true; when the commit fails it returns false, and the transaction is
+        /// rolled back as it is disposed.
         /// </summary>
-        public void endTransaction()
+        public bool endTransaction()
         {
             try
             {
                 transaction.Commit();
+                return true;
             }
             catch(Exception ex)
             {
                 SqliteTrace.trace(ex);
+                return false;
+            }
+            finally
+            {
+                if (null != transaction)
+                {
+                    transaction.Dispose();
+                    transaction = null;
+                }
             }
             
         }

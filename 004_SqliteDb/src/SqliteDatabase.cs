@@ -90,11 +90,11 @@ namespace SqliteDb
         {
             try
             {
-                SQLiteCommand cmd = connect.CreateCommand();
-                cmd.CommandText = strSql;
-                int result = cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                return result;
+                using (SQLiteCommand cmd = connect.CreateCommand())
+                {
+                    cmd.CommandText = strSql;
+                    return cmd.ExecuteNonQuery();
+                }
             }
             catch(Exception ex)
             {
@@ -107,14 +107,15 @@ namespace SqliteDb
         {
             try
             {
-                SQLiteCommand cmd = connect.CreateCommand();
-                cmd.CommandText = strSql;
-                // The command is disposed while the reader is still in use; the reader stays valid
-                // because it holds the connection, not the command.
-                SQLiteDataReader Result = cmd.ExecuteReader();
-                cmd.Dispose();
-                SqliteReader reader = new SqliteReader(Result);
-                return reader;
+                using (SQLiteCommand cmd = connect.CreateCommand())
+                {
+                    cmd.CommandText = strSql;
+                    // The command is disposed while the reader is still in use; the reader stays
+                    // valid because it holds the connection, not the command.
+                    SQLiteDataReader Result = cmd.ExecuteReader();
+                    SqliteReader reader = new SqliteReader(Result);
+                    return reader;
+                }
             }
             catch(Exception ex)
             {

@@ -114,7 +114,23 @@ namespace Tests.SqliteDb
             Assert.True(reader.read());
             Assert.Equal(3, reader.getInt32(0));
             reader.close();
+
+            // a commit that a deferred foreign key refuses fails and is rolled back, so what is
+            // written after it is kept
+            db.execNonQuery("PRAGMA foreign_keys = ON");
+            db.execNonQuery("CREATE TABLE t_parent(id INTEGER PRIMARY KEY)");
+            db.execNonQuery("CREATE TABLE t_child(pid INT REFERENCES t_parent(id) DEFERRABLE INITIALLY DEFERRED)");
+            Assert.True(cmd.beginTransaction());
+            cmd.execNonQuery("INSERT INTO t_child VALUES(7)");
+            Assert.False(cmd.endTransaction());
+            Assert.Equal(1, db.execNonQuery("INSERT INTO t_parent VALUES(7)"));
             cmd.close();
+            db.close();
+            Assert.Equal(SqliteDatabase.EOpenType.e_open, db.open("\\transaction.db", "secret"));
+            reader = db.execReader("SELECT (SELECT COUNT(*) FROM t_parent), (SELECT COUNT(*) FROM t_child)");
+            Assert.True(reader.read());
+            Assert.Equal(new[] { 1, 0 }, new[] { reader.getInt32(0), reader.getInt32(1) });
+            reader.close();
             db.close();
         }
     }
