@@ -334,14 +334,14 @@ namespace SimuDisplay.Simulate
                 tri[1] = new PointF((float)ePt.X, (float)(cPt.Y - 8));
                 tri[2] = new PointF((float)ePt.X, (float)(cPt.Y + 8));
                 gph.DrawPolygon(Pens.Black, tri);
-                gph.FillPolygon(new SolidBrush(Color.Black), tri);
+                gph.FillPolygon(Brushes.Black, tri);
 
                 PointF[] tri1 = new PointF[3];
                 tri1[0] = new PointF((float)cPt.X, (float)(sPt.Y - 15));
                 tri1[1] = new PointF((float)(cPt.X - 8), (float)sPt.Y);
                 tri1[2] = new PointF((float)(cPt.X + 8), (float)sPt.Y);
                 gph.DrawPolygon(Pens.Black, tri1);
-                gph.FillPolygon(new SolidBrush(Color.Black), tri1);
+                gph.FillPolygon(Brushes.Black, tri1);
                 /*sPt特殊文字*/
                 Font font = new Font("宋体", 11);
                 StringFormat format = new StringFormat();
@@ -355,6 +355,8 @@ namespace SimuDisplay.Simulate
                 string str = string.Format("抓取时间：{0} -- {1}  最大值：{2}  最小值：{3}",
                     beginTimeStr, endTimeStr, head.maxValue, head.minValue);
                 gph.DrawString(str, font, Brushes.Black, new PointF(cPt.X + 100, 3));
+                font.Dispose();
+                format.Dispose();
 
                 drawOther(gph, head);//增加直线
             }
@@ -415,6 +417,9 @@ namespace SimuDisplay.Simulate
                 Pen pen = new Pen(Color.Blue, 2);
                 gph.DrawLine(pen, cPt.X, sPt.Y, cPt.X, ePt.Y);
                 gph.DrawLine(pen, cPt.X, cPt.Y, ePt.X, cPt.Y);
+                pen.Dispose();
+                font.Dispose();
+                format.Dispose();
             }
             catch (Exception ex)
             {

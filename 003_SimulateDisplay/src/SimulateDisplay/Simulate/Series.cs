@@ -405,6 +405,8 @@ namespace SimulateDisplay.Simulate
                     if (bmpDest != null)
                     {
                         bmpDest.Dispose();
+                        bmpAdjust.Dispose();
+                        bmpData.Dispose();
                         bmpDest = null;
                     }
                     bmpDest = new Bitmap(panelMap.Width, panelMap.Height);
@@ -412,8 +414,10 @@ namespace SimulateDisplay.Simulate
                     bmpData = (Bitmap)bmpDest.Clone();
                     Graphics gph = Graphics.FromImage(bmpAdjust);
                     gph.Clear(Color.White);
+                    gph.Dispose();
                     gph = Graphics.FromImage(bmpData);
                     gph.Clear(Color.White);
+                    gph.Dispose();
                     bmpAdjust.MakeTransparent(Color.White);
                     bmpData.MakeTransparent(Color.White);
                     bmpDest.MakeTransparent(Color.White);
