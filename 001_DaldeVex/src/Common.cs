@@ -73,30 +73,30 @@ namespace DaldeVex
         }
 
         //读某个字段的值
-        public int readInt(string section, string key, int defautValue)
+        public int readInt(string section, string key, int defaultValue)
         {
-            // Returns defautValue when the key is missing or is not a number.
-            return GetPrivateProfileInt(section, key, defautValue, this.strFileName);            
+            // Returns defaultValue when the key is missing or is not a number.
+            return GetPrivateProfileInt(section, key, defaultValue, this.strFileName);            
         }
 
         //读某个段字符串
-        public string readString(string section, string key, string defautValue)
+        public string readString(string section, string key, string defaultValue)
         {
             StringBuilder sbResult = new StringBuilder(IniFile.MAX_STRING_LEN);
-            GetPrivateProfileString(section, key, defautValue, sbResult, IniFile.MAX_STRING_LEN, this.strFileName);
+            GetPrivateProfileString(section, key, defaultValue, sbResult, IniFile.MAX_STRING_LEN, this.strFileName);
             return sbResult.ToString();
         }
 
         //写int
-        public void writeInt(string section, string key, int defautValue)
+        public void writeInt(string section, string key, int value)
         {
-            WritePrivateProfileString(section, key, defautValue.ToString(), this.strFileName);
+            WritePrivateProfileString(section, key, value.ToString(), this.strFileName);
         }
 
         //写string
-        public void writeString(string section, string key, string defautValue)
+        public void writeString(string section, string key, string value)
         {
-            WritePrivateProfileString(section, key, defautValue, this.strFileName);
+            WritePrivateProfileString(section, key, value, this.strFileName);
         }
 
         public void addSection(string section, string keys)
@@ -360,7 +360,7 @@ namespace DaldeVex
             this.output(eType.Warning, msg);
         }
 
-        public void outputTracel(string msg)
+        public void outputTrace(string msg)
         {
             this.output(eType.Trace, msg);
         }

@@ -125,7 +125,6 @@ namespace DaldeVex
                 // are copied out here.
                 cds = (COPYDATASTRUCT)msg.GetLParam(cds.GetType());
 
-                int iiii = (int)cds.dwData;
                 byte[] bt = new byte[cds.cbData];
 
                 Marshal.Copy(cds.lpData, bt, 0, bt.Length);
@@ -147,7 +146,6 @@ namespace DaldeVex
                 COPYDATASTRUCT cds = new COPYDATASTRUCT();
                 cds = (COPYDATASTRUCT)msg.GetLParam(cds.GetType());
 
-                int iiii = (int)cds.dwData;
                 byte[] bt = new byte[cds.cbData];
 
                 Marshal.Copy(cds.lpData, bt, 0, bt.Length);

@@ -25,7 +25,7 @@ namespace Tests.DaldeVex
             Directory.CreateDirectory(folder);
             log = new Log("logtest", "t");
             Assert.True(log.start());
-            log.outputTracel("hidden trace");
+            log.outputTrace("hidden trace");
             log.outputWarning("a warning");
             log.enableTrace = true;
             log.output(Log.eType.Trace, "发送:", new byte[] { 0x01, 0xAB, 0x10 }, 1, 5);

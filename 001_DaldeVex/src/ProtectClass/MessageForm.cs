@@ -11,9 +11,9 @@ namespace DaldeVex.ProtectClass
     {
         private Messager msger;
 
-        public MessageForm(Messager messger)
+        public MessageForm(Messager msger)
         {
-            this.msger = messger;
+            this.msger = msger;
         }
 
         protected override void DefWndProc(ref Message msg)
