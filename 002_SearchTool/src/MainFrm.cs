@@ -20,7 +20,7 @@ namespace SearchTool
         /// <summary>
         /// 终端修改完数据，通知搜索工具的消息
         /// </summary>
-        private const int TERMINAL_COFNFIG_NOTIFY = 0x464;
+        private const int TERMINAL_CONFIG_NOTIFY = 0x464;
         private const int MSG_SEARCH_TO_CONFIG = 0x467;
 
         public MainFrm()
@@ -1466,7 +1466,7 @@ namespace SearchTool
                 data[off] = (byte)byteName.Length;
                 Buffer.BlockCopy(byteName, 0, data, off + 1, byteName.Length);
 
-                int ret = this.msger.sendBytes(centerWnd, TERMINAL_COFNFIG_NOTIFY, data);
+                int ret = this.msger.sendBytes(centerWnd, TERMINAL_CONFIG_NOTIFY, data);
             }
             catch (Exception ex)
             {

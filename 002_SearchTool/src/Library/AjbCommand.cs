@@ -203,7 +203,7 @@ namespace SearchTool.Library
         {
             try
             {
-                Packet data = Global.data.packetManage.getIdlePacket((int)packet.dataSize);
+                Packet data = Global.data.packetManage.getIdlePacket(packet.dataSize);
                 data.copy(packet);
                 mainFrm.BeginInvoke(proc, data);
             }

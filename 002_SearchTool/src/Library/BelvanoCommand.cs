@@ -205,7 +205,7 @@ namespace SearchTool.Library
 
                 // The packet is copied into a pooled packet before being posted to the form, so
                 // the UI thread never reads the receive buffer.
-                Packet data = Global.data.packetManage.getIdlePacket((int)packet.dataSize);
+                Packet data = Global.data.packetManage.getIdlePacket(packet.dataSize);
                 data.copy(packet);
                 // BeginInvoke moves the work to the UI thread; scanFrm must be set and have a
                 // handle before any packet arrives.
