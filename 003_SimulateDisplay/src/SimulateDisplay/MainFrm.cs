@@ -37,7 +37,7 @@ namespace SimulateDisplay
         /// <summary>
         /// 右键切换滚轮功能: 平移, 水平缩放, 垂直缩放, then 平移 again.
         /// </summary>
-        public void checkedChangedForWhell()
+        public void checkedChangedForWheel()
         {
             try
             {

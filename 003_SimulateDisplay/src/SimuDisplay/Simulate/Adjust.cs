@@ -79,9 +79,9 @@ namespace SimuDisplay.Simulate
                 showCY = ePt.Y - sPt.Y;
                 halfCX = showCX / 2;
                 centerX = halfCX;
-                v = (float)centerX / (float)areaWidth;
+                v = (float)centerX / areaWidth;
                 moveCX = (int)(0.7 * areaWidth);
-                analysisFist(series.head);
+                analysisFirst(series.head);
             }
             catch (Exception ex)
             {
@@ -91,7 +91,7 @@ namespace SimuDisplay.Simulate
         /// <summary>
         /// 初步分析
         /// </summary>
-        public void analysisFist(SimuHead head)
+        public void analysisFirst(SimuHead head)
         {
             try
             {
@@ -310,7 +310,7 @@ namespace SimuDisplay.Simulate
                 {
                     return;
                 }
-                v = (float)centerX / (float)areaWidth;
+                v = (float)centerX / areaWidth;
                 series.analysisX();
                 series.drawData();
                 if (needFresh)
@@ -330,16 +330,16 @@ namespace SimuDisplay.Simulate
             {
                 /*调节区边界*/
                 PointF[] tri = new PointF[3];
-                tri[0] = new PointF((float)(ePt.X + 15), (float)cPt.Y);
-                tri[1] = new PointF((float)ePt.X, (float)(cPt.Y - 8));
-                tri[2] = new PointF((float)ePt.X, (float)(cPt.Y + 8));
+                tri[0] = new PointF(ePt.X + 15, cPt.Y);
+                tri[1] = new PointF(ePt.X, cPt.Y - 8);
+                tri[2] = new PointF(ePt.X, cPt.Y + 8);
                 gph.DrawPolygon(Pens.Black, tri);
                 gph.FillPolygon(Brushes.Black, tri);
 
                 PointF[] tri1 = new PointF[3];
-                tri1[0] = new PointF((float)cPt.X, (float)(sPt.Y - 15));
-                tri1[1] = new PointF((float)(cPt.X - 8), (float)sPt.Y);
-                tri1[2] = new PointF((float)(cPt.X + 8), (float)sPt.Y);
+                tri1[0] = new PointF(cPt.X, sPt.Y - 15);
+                tri1[1] = new PointF(cPt.X - 8, sPt.Y);
+                tri1[2] = new PointF(cPt.X + 8, sPt.Y);
                 gph.DrawPolygon(Pens.Black, tri1);
                 gph.FillPolygon(Brushes.Black, tri1);
                 /*sPt特殊文字*/
@@ -349,7 +349,7 @@ namespace SimuDisplay.Simulate
                 gph.DrawString(head.unitName, font, Brushes.Black, new PointF(cPt.X + 10, sPt.X - 10), format);
                 format.Alignment = StringAlignment.Far;
                 string unitTimeStr = string.Format("{0} ms", head.unitTime);
-                gph.DrawString(unitTimeStr, font, Brushes.Black, new PointF((float)(ePt.X + 15), cPt.Y - 30), format);
+                gph.DrawString(unitTimeStr, font, Brushes.Black, new PointF(ePt.X + 15, cPt.Y - 30), format);
                 string beginTimeStr = Common.GetTimeStr(head.beginTime);
                 string endTimeStr = Common.GetTimeStr(head.endTime);
                 string str = string.Format("抓取时间：{0} -- {1}  最大值：{2}  最小值：{3}",

@@ -128,13 +128,13 @@ namespace SimulateDisplay.Simulate
                     {
                         // The 128 subtracted is the byte count taken as the header here. Example:
                         // a 1128-byte file with unitBytes 2 gives (1128 - 128) / 2 = 500 samples.
-                        fieldNote.dataNum = (int)(reader.BaseStream.Length - 128) / head.unitBytes;
+                        fieldNote.dataNum = (int)(reader.BaseStream.Length - SimuHead.HEAD_SIZE) / head.unitBytes;
                     }
                     else
                     {
                         // With unitBytes 0 each byte holds 8 samples, so 1000 body bytes give
                         // 8000.
-                        fieldNote.dataNum = ((int)(reader.BaseStream.Length - 128)) * 8;  //bit为单位。
+                        fieldNote.dataNum = (int)(reader.BaseStream.Length - SimuHead.HEAD_SIZE) * 8;  //bit为单位。
                     }
                     fieldNote.isField = true;
                     fieldNote.index = 0;
@@ -195,7 +195,7 @@ namespace SimulateDisplay.Simulate
             {
                 FieldNote field = new FieldNote();
                 field.timeStamp = reader.ReadInt32();
-                field.dataNum = (int)reader.ReadByte();
+                field.dataNum = reader.ReadByte();
 
                 field.isField = true;
                 field.index = noteList.Count;
@@ -268,7 +268,7 @@ namespace SimulateDisplay.Simulate
             try
             {
                 int count = noteList.Count;
-                float per = (float)areaX / (float)adjust.areaWidth;
+                float per = (float)areaX / adjust.areaWidth;
                 int index = (int)(per * count);
                 if (index >= count)
                 {
@@ -346,7 +346,7 @@ namespace SimulateDisplay.Simulate
         {
             try
             {
-                float value = (float)(adjust.cPt.Y - y) / (float)adjust.spaceY + head.centerValue;
+                float value = (float)(adjust.cPt.Y - y) / adjust.spaceY + head.centerValue;
                 return value;
             }
             catch (Exception ex)
@@ -369,7 +369,7 @@ namespace SimulateDisplay.Simulate
                 }
                 // Each record gets an equal slice of the virtual width, so a field marker takes up
                 // as much room as a sample.
-                adjust.spaceX = ((float)adjust.areaWidth / (float)noteCount);
+                adjust.spaceX = (float)adjust.areaWidth / noteCount;
             }
             catch (Exception ex)
             {
@@ -698,7 +698,7 @@ namespace SimulateDisplay.Simulate
             panelMap.Focus();
             if(e.Button == System.Windows.Forms.MouseButtons.Right)
             {
-                mainFrm.checkedChangedForWhell();
+                mainFrm.checkedChangedForWheel();
             }
         }
 
