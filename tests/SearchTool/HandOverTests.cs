@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests.SearchTool
 {
     /// <summary>
-    /// The jobs that hand terminals to the config tool, the download tool and the center, with the
+    /// Handing terminals to the config tool, the download tool and the center, with the
     /// tool stand-in in configExe; what is sent to their windows is read from the record file.
     /// </summary>
     public class HandOverTests : IDisposable

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.SearchTool
 {
     /// <summary>
-    /// The jobs on the rows of a search, the rows made from notify frames.
+    /// What the menus do with the rows of a search, the rows made from notify frames.
     /// </summary>
     public class RowTests : IDisposable
     {
